@@ -72,9 +72,9 @@ namespace UpdateConfigWeb.Tests
         {
             string json = Write("config.json", "not json");
             Assert.Equal(0, Program.Main(new[] { Write("web.config", WebConfig), json }));
-            Assert.Equal("30", JsonDocument.Parse(File.ReadAllText(json)).RootElement.GetProperty("appSettings").GetProperty("SessionTimeout").GetString());
-
             string written = File.ReadAllText(json);
+            Assert.Equal("30", JsonDocument.Parse(written).RootElement.GetProperty("appSettings").GetProperty("SessionTimeout").GetString());
+
             Assert.Equal(1, Program.Main(new[] { Write("empty.config", ""), json }));
             Assert.Equal(written, File.ReadAllText(json));
 
