@@ -12,7 +12,7 @@ namespace UpdateConfigWeb.Model
     /// </summary>
     class LanguagesParser
     {
-        private global::UpdateConfigWeb.Model.configuration objectBeingDeserialized;
+        private configuration objectBeingDeserialized;
 
         /// <summary>
         /// Relies on the root configuration reaching this handler before any language or error
@@ -20,7 +20,7 @@ namespace UpdateConfigWeb.Model
         /// </summary>
         public void xmlUnknownElement(object sender, XmlElementEventArgs e)
         {
-            global::UpdateConfigWeb.Model.configuration theparent = e.ObjectBeingDeserialized as global::UpdateConfigWeb.Model.configuration;
+            configuration theparent = e.ObjectBeingDeserialized as configuration;
             if (theparent != null)
             {
                 objectBeingDeserialized = theparent;
