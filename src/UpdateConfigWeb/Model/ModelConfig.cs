@@ -12,18 +12,18 @@ namespace UpdateConfigWeb.Model
     /// </summary>
     class LanguagesParser
     {
-        private configuration objectBeingDeserialized;
+        private configuration root;
 
         /// <summary>
         /// Relies on the root configuration reaching this handler before any language or error
-        /// element; otherwise objectBeingDeserialized is still null and the Add calls throw.
+        /// element; otherwise root is still null and the Add calls throw.
         /// </summary>
         public void xmlUnknownElement(object sender, XmlElementEventArgs e)
         {
             configuration theparent = e.ObjectBeingDeserialized as configuration;
             if (theparent != null)
             {
-                objectBeingDeserialized = theparent;
+                root = theparent;
             }
             else 
             {
@@ -32,7 +32,7 @@ namespace UpdateConfigWeb.Model
                     // The element name itself becomes the language name. Any of the listed
                     // attributes missing makes its indexer return null, and reading Value then
                     // throws.
-                    this.objectBeingDeserialized.languages.Add(new BaseLanguage
+                    this.root.languages.Add(new BaseLanguage
                     {
                         name = e.Element.Name,
                         code = e.Element.Attributes["code"].Value,
@@ -57,7 +57,7 @@ namespace UpdateConfigWeb.Model
                         };
                         // Assumes customErrors on the remembered root is already a list; a null
                         // list throws here.
-                        objectBeingDeserialized.customErrors.Add(err);
+                        root.customErrors.Add(err);
                     }
                 }
             }
