@@ -29,7 +29,7 @@ namespace UpdateConfigWeb.Helpers
 				using (MemoryStream ms = new MemoryStream()) 
 				{
 					// The writer always emits UTF-8, indented with two spaces.
-					using (XmlDictionaryWriter jw = JsonReaderWriterFactory.CreateJsonWriter(ms, System.Text.Encoding.UTF8, true, true, "  ")) 
+					using (XmlDictionaryWriter jw = JsonReaderWriterFactory.CreateJsonWriter(ms, Encoding.UTF8, true, true, "  ")) 
 					{
 						instance.WriteObject(jw, tobject);
 						jw.Flush();
@@ -92,12 +92,10 @@ namespace UpdateConfigWeb.Helpers
                     // to the supplied handler.
                     Ser.UnknownElement += xmlUnknownElement;
                 }
-                T test;
-                using (System.IO.StringReader sr = new System.IO.StringReader(serialized))
+                using (StringReader sr = new StringReader(serialized))
                 {
-                    test = (T)Ser.Deserialize(sr);
+                    return (T)Ser.Deserialize(sr);
                 }
-                return test;
             }
             return default(T);
         }
